@@ -76,6 +76,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
+        public T[] GetComponents<T>() => components.OfType<T>().ToArray();
 
         public T[] GetComponentsInChildren<T>() =>
             Tree().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
@@ -159,7 +160,8 @@ namespace UnityEngine
             var key = (GetType(), method);
             if (!messages.TryGetValue(key, out var info))
                 messages[key] = info = GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes);
-            info?.Invoke(this, null);
+            try { info?.Invoke(this, null); }
+            catch (TargetInvocationException e) { Debug.LogError(e.InnerException); }
         }
 
         internal override void EngineStart() => SendMessage("Start");
@@ -196,7 +198,10 @@ namespace UnityEngine
 
         internal void MoveNext()
         {
-            if (!routine.MoveNext()) { done = true; return; }
+            bool more;
+            try { more = routine.MoveNext(); }
+            catch (Exception e) { Debug.LogError(e); more = false; }
+            if (!more) { done = true; return; }
             waitingFor = routine.Current;
             yieldedInFrame = Time.frameCount;
             if (waitingFor is WaitForSeconds seconds) resumeAt = Time.scaledTime + seconds.seconds;

@@ -8,10 +8,12 @@ namespace UnityEngine
     {
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
+        public float depth;
 
         float UnitsPerPixel => 2f * orthographicSize / Screen.height;
 
-        public static Camera[] allCameras => Object.FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
+        // Enabled cameras, the one drawn on top first: each fills the screen, so it is the one that is seen.
+        public static Camera[] allCameras => Object.FindObjectsOfType<Camera>().Where(c => c.enabled).OrderByDescending(c => c.depth).ToArray();
 
         public Vector3 ScreenToWorldPoint(Vector3 position)
         {
@@ -29,16 +31,14 @@ namespace UnityEngine
 
         internal static void SendMouseDown(Vector3 mousePosition)
         {
-            foreach (var camera in allCameras)
-            {
-                var point = camera.ScreenToWorldPoint(mousePosition);
-                var hit = Physics.RaycastAll(new Ray(point, Vector3.forward)).Select(c => c.gameObject).FirstOrDefault()
-                          ?? Physics2D.Raycast(point, Vector2.zero).collider?.gameObject;
-                if (hit == null) continue;
-                foreach (var behaviour in hit.components.OfType<MonoBehaviour>().Where(b => b.isActiveAndEnabled).ToList())
-                    behaviour.SendMessage("OnMouseDown");
-                return;
-            }
+            var camera = allCameras.FirstOrDefault();
+            if (camera == null) return;
+            var point = camera.ScreenToWorldPoint(mousePosition);
+            var hit = Physics.RaycastAll(new Ray(point, Vector3.forward)).Select(c => c.gameObject).FirstOrDefault()
+                      ?? Physics2D.Raycast(point, Vector2.zero).collider?.gameObject;
+            if (hit == null) return;
+            foreach (var behaviour in hit.components.OfType<MonoBehaviour>().Where(b => b.isActiveAndEnabled).ToList())
+                behaviour.SendMessage("OnMouseDown");
         }
     }
 
