@@ -18,6 +18,7 @@ public static partial class Game
     {
         quit = false;
         Time.timeScale = 1f;
+        Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
         Application.quitting -= Quit;
         Application.quitting += Quit;
         PlayerLoop.sceneBuilder = Build;

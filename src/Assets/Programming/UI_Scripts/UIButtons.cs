@@ -86,6 +86,7 @@ public class UIButtons : MonoBehaviour
 
     public void MainMenu()
     {
+        Time.timeScale = 1f;
         SceneManager.LoadScene("MainMenu");
     }
 
@@ -309,6 +310,7 @@ public class UIButtons : MonoBehaviour
             audioSource.UnPause();
         }
         
+        Time.timeScale = 1f;
         SceneManager.LoadScene("TrueEnding");
     }
 }
