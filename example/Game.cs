@@ -180,7 +180,8 @@ public static partial class Game
     static void Look()
     {
         var top = Top;
-        Console.WriteLine(top == null ? "No camera" : $"Camera {top.name} at {(Vector2)top.transform.position}");
+        Console.WriteLine("Scene: " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        if (top != null) Console.WriteLine($"Camera {top.name} at {(Vector2)top.transform.position}");
         foreach (var g in objects.Where(g => g != null && g.activeInHierarchy))
         {
             var text = Describe(g);

@@ -91,7 +91,7 @@ public static partial class Game
         var npcTimeEvent = Add<NPCTimeEvent>(Obj("NPCTimeEvent"));
         var windowEvent = Add<WindowViewTimeEvent>(Obj("WindowViewTimeEvent"));
         var clueTimeEvent = Add<ClueTimeEvent>(Obj("ClueTimeEvent"));
-        var radioControl = Add<RadioControl>(Obj("RadioControl"), ("stateDuration", 20f));
+        var radioControl = Add<RadioControl>(Obj("RadioControl"));
         var radioAudio = Obj("AudioClueSubtitle");
         Add<AudioSource>(radioAudio, ("playOnAwake", false));
         var audioClueSubtitle = Add<AudioClueSubtitle>(radioAudio);

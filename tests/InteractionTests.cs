@@ -99,6 +99,7 @@ public class InteractionTests : GamePlayer
         var calling = Look();
         Assert.Contains("PhoneSubtitle: \"Yellow on the phone: the cat (1/2)\"", calling);
         Assert.Contains("CallYellow: [button]", calling);
+        Assert.Contains("hidden", Look("Clock"));
         Do("wait 2.8");
         var after = Look();
         Assert.DoesNotContain("PhoneUI", after);

@@ -61,9 +61,9 @@ namespace UnityEngine
 
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
+        internal static float unscaledDeltaTime { get; private set; }
         public static float time => (float)scaledTime;
-        public static int frameCount { get; private set; }
+        internal static int frameCount { get; private set; }
 
         internal static void Advance(float frameTime)
         {

@@ -114,12 +114,11 @@ namespace UnityEngine
         }
     }
 
+    // A placeholder: it carries a name, and a photo's says its size.
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            new Sprite { texture = texture, name = $"photo {(int)rect.width}x{(int)rect.height}" };
+            new Sprite { name = $"photo {(int)rect.width}x{(int)rect.height}" };
     }
 
     public class Material

@@ -136,7 +136,7 @@ namespace UnityEngine
         internal bool started;
 
         public bool enabled { get; set; } = true;
-        public bool isActiveAndEnabled => enabled && !destroyed && gameObject.activeInHierarchy;
+        internal bool isActiveAndEnabled => enabled && !destroyed && gameObject.activeInHierarchy;
 
         internal virtual void EngineStart() { }
         internal virtual void EngineTick(float unscaledDeltaTime) { }

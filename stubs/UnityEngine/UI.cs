@@ -1,6 +1,5 @@
 // Stand-in for Unity's engine, written from what the scripts under src/ and the example call; not Unity's code.
 // UI components, TextMeshPro's text and UnityEvent.
-using System;
 
 namespace UnityEngine.Events
 {
@@ -55,7 +54,6 @@ namespace UnityEngine.UI
 
         public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
-        public float minValue = 0f, maxValue = 1f;
 
         // As Unity's, a new value calls the listeners.
         public float value
@@ -63,7 +61,7 @@ namespace UnityEngine.UI
             get => current;
             set
             {
-                var clamped = Mathf.Clamp(value, minValue, maxValue);
+                var clamped = Mathf.Clamp01(value);
                 if (clamped == current) return;
                 current = clamped;
                 onValueChanged.Invoke(current);
