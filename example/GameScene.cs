@@ -1,6 +1,5 @@
 // The game scene "Customized Angel", built in code: every game script, joined as their fields and Find calls expect.
 // Room, telescope, radio and timeline are apart in the world, each seen through its own camera.
-using System.Collections.Generic;
 using System.Linq;
 using TMPro;
 using UnityEngine;

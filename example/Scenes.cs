@@ -76,11 +76,7 @@ public static partial class Game
     static VideoPlayer Video(string name, double seconds, bool playOnAwake = false) =>
         Add<VideoPlayer>(Obj(name, active: playOnAwake), ("clip", new VideoClip { name = name, length = seconds }), ("playOnAwake", playOnAwake));
 
-    static AudioSource Music(string name)
-    {
-        var music = Add<AudioSource>(Obj("Music"), ("clip", Clip(name, 60f)), ("loop", true));
-        return music;
-    }
+    static AudioSource Music(string name) => Add<AudioSource>(Obj("Music"), ("clip", Clip(name, 60f)), ("loop", true));
 
     static void MainMenu()
     {
