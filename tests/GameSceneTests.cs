@@ -201,6 +201,8 @@ public class GameSceneTests : GamePlayer
         Do("wait 3.3");
         Assert.DoesNotContain("bad ending replay", Look());
         Assert.Contains("playing sound game music", Look());
+        Do("button CloseSettings");
+        Assert.Contains("Resume: [button]", Look());
 
         StartGame();
         Do("key W", "key Escape", "button Settings", "button TrueEnding");

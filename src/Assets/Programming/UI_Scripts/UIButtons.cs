@@ -275,6 +275,7 @@ public class UIButtons : MonoBehaviour
         {
             audioSource.UnPause();
         }
+        settingsUI.SetActive(true);
     }
     
     public void TrueEnding()
