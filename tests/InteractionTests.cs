@@ -140,7 +140,10 @@ public class InteractionTests : GamePlayer
         Assert.Contains("Blue on the phone: the truth (1/2)", Look());
         Do("wait 2.8");
         Assert.Contains("playing video true ending", Look());
+        Assert.Contains("Game Paused", Do("key Escape"));
         Assert.Contains("Scene TrueEnding", Do("wait 3.1"));
+        Do("wait 1.1");
+        Assert.Contains("Blue: will you try again? (2/2)", Look());
     }
 
     [Fact]

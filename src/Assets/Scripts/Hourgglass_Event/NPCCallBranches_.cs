@@ -279,6 +279,7 @@ private IEnumerator PlaySubtitles(AudioClueSubtitle.Dialogue dialogue, VideoPlay
     {
         videoDisplay.gameObject.SetActive(false); 
         videoPlayer.gameObject.SetActive(false); 
+        Time.timeScale = 1f;
         SceneManager.LoadScene("TrueEnding"); 
     }
 }
