@@ -9,6 +9,7 @@ public class GameSceneTests : GamePlayer
         StartGame(false);
         Assert.Contains("Clock: \"01:00 PM\"", Look());
         StartGame();
+        Do("key W", "key W");
         WaitUntil(17, 59);
         Assert.Contains("\"05:59 PM\"", Look("Clock"));
         Do("wait 1.1");
@@ -21,6 +22,7 @@ public class GameSceneTests : GamePlayer
         var loop = Look();
         Assert.Contains("Clock: \"01:00 PM\"", loop);
         Assert.Contains("Camera Main Camera", loop);
+        Assert.Contains("scale (1, 1, 1)", Look("PlayerRoom"));
         Assert.Contains("playing sound game music", loop);
         Assert.Contains("Melanie state 1", Look("Melanie"));
         Assert.Contains("shown", Look("CoffeeBean"));
@@ -47,6 +49,7 @@ public class GameSceneTests : GamePlayer
         Assert.Contains("Camera TimelineCamera", Look());
         Do("key W");
         Assert.Contains("Camera Main Camera", Look());
+        Assert.Contains("camera off", Look("TimelineCamera"));
         Assert.Contains("Plaese finish the tutorial.", Do("click radio"));
         Assert.Contains("Camera Main Camera", Look());
 
@@ -114,6 +117,9 @@ public class GameSceneTests : GamePlayer
         Assert.Contains("Green outside", Look("GreenWindow"));
         Do("key S");
         Assert.Contains("Yellow outside", Look("YellowWindow"));
+        WaitUntil(17, 41);
+        Do("key W");
+        Assert.Contains("Melanie at home", Look("MelanieWindow"));
     }
 
     [Fact]
@@ -239,6 +245,7 @@ public class GameSceneTests : GamePlayer
 
         Do("key Space");
         Assert.DoesNotContain("Crosshair", Look());
+        Assert.DoesNotContain("ClueInstruction", Look());
         Assert.Contains("camera off", Look("TelescopeCamera"));
     }
 

@@ -283,8 +283,14 @@ public class CameraController : MonoBehaviour
             radioCamera.enabled = false;
         }
 
+        if (timelineCamera != null)
+        {
+            timelineCamera.enabled = false;
+        }
+
         viewingTelescope = false;
         viewingRadio = false;
+        ScalingMainScene(false);
     }
 
     private void ScalingMainScene(bool isScalingUp)

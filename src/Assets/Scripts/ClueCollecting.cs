@@ -50,7 +50,7 @@ public class ClueCollecting : MonoBehaviour
 
     void OnMouseDown()
     {
-        if (!tutorialSubtitle.isDisplayingSubtitles) 
+        if (tutorialSubtitle == null || !tutorialSubtitle.isDisplayingSubtitles) 
         {
             if (hasBeenClicked) return; // 如果已經點擊過則不再處理
             hasBeenClicked = true;
@@ -106,7 +106,7 @@ public class ClueCollecting : MonoBehaviour
     IEnumerator CapturePhoto()
     {
         // 確保閃光效果結束後再截圖
-        yield return new WaitUntil(() => !flashEffectImage.activeSelf);
+        yield return new WaitUntil(() => flashEffectImage == null || !flashEffectImage.activeSelf);
         yield return new WaitForEndOfFrame();
 
         float x = Mathf.Clamp(clickPosition.x - captureWidth / 2, 0, Screen.width - captureWidth);

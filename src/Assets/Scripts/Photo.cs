@@ -57,6 +57,7 @@ public class Photo : MonoBehaviour
         isCameraEnabled = !isCameraEnabled;
         telescopeCamera.enabled = isCameraEnabled;
         crosshairUI.SetActive(isCameraEnabled);
+        clueInstructionText.gameObject.SetActive(false);
 
         if (isCameraEnabled)
         {

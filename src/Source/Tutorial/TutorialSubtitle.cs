@@ -89,7 +89,7 @@ public class TutorialSubtitle : MonoBehaviour
                 }
             }
 
-            if (currentDialogueIndex == 5 && !yellowDialogueTriggered)
+            if (currentDialogueIndex == 5 && !yellowDialogueTriggered && !isDisplayingSubtitles)
             {
                 if (Vector3.Distance(telescopeCamera.transform.position, targetTelescopePosition) < 5f)
                 {

@@ -67,7 +67,10 @@ public class UIButtons : MonoBehaviour
             curtainVideoPlayer.loopPointReached += CurtainEnd;
         }
         
-        creditsRawImage.gameObject.SetActive(false);
+        if (creditsRawImage != null)
+        {
+            creditsRawImage.gameObject.SetActive(false);
+        }
     }
 
     public void PlayButton()
@@ -230,7 +233,10 @@ public class UIButtons : MonoBehaviour
         
         yield return new WaitForSeconds(0.5f);
         
-        curtainVideoPlayer.Play();
+        if (curtainVideoPlayer != null)
+        {
+            curtainVideoPlayer.Play();
+        }
     }
     
     void CurtainEnd(VideoPlayer vp)

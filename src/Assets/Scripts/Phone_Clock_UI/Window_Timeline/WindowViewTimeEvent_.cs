@@ -246,6 +246,9 @@ public class WindowViewTimeEvent : MonoBehaviour
 
     void FifthHourThirdState()
     {
+        melanie.spriteRenderer.sprite = melanie.atHome;
+        yellow.spriteRenderer.sprite = yellow.atHome;
+        blue.spriteRenderer.sprite = blue.atHome;
         green.spriteRenderer.sprite = green.atHome;
     }
 }
