@@ -17,7 +17,7 @@ public class PauseMenu : MonoBehaviour
 
     private Vector3 timerStartPos = new Vector3(1135, 163, 0);
     private Vector3 timerTelescopePos = new Vector3(243, 850, 0);
-    private Vector3 timerRadioePos = new Vector3(270, 295, 0);
+    private Vector3 timerRadioPos = new Vector3(270, 295, 0);
 
     void Start()
     {
@@ -116,7 +116,7 @@ public class PauseMenu : MonoBehaviour
         if (cameraController.viewingRadio)
         {
             inGameTimer.SetActive(true);
-            inGameTimer.transform.position = timerRadioePos;
+            inGameTimer.transform.position = timerRadioPos;
             timerText.color = new Color(216f / 255f, 38f / 255f, 90f / 255f);
             inGameTimer.transform.localScale = Vector3.one * 2f;
         }

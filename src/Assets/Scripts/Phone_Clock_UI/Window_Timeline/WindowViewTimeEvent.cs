@@ -34,7 +34,7 @@ public class WindowViewTimeEvent : MonoBehaviour
         }
         else
         {
-            SetAllWindowsToStateOne();
+            SetAllWindowsOutside();
         }
     }
 
@@ -120,11 +120,11 @@ public class WindowViewTimeEvent : MonoBehaviour
         }
         else
         {
-            SetAllWindowsToStateOne();
+            SetAllWindowsOutside();
         }
     }
 
-    private void SetAllWindowsToStateOne()
+    private void SetAllWindowsOutside()
     {
         melanie.spriteRenderer.sprite = melanie.outside;
         yellow.spriteRenderer.sprite = yellow.outside;
