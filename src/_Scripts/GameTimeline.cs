@@ -132,7 +132,7 @@ public class GameTimeline : MonoBehaviour
         inGameTime = new DateTime(1, 1, 1, 13, 0, 0); // Reset to 1 PM
         this.enabled = true; // Re-enable Update()
         isPaused = false;
-        phoneUI.gameObject.SetActive(false);
+        phoneUI.SetActive(false);
 
         // 플레이어 방으로 로드
         cameraController.inPlayerRoom = true;

@@ -36,7 +36,6 @@ public class TimerPosition : MonoBehaviour
             inGameTimer.SetActive(true);
             inGameTimer.transform.position = timerTelescopePos;
             timerText.color = new Color(150f / 255f, 150f / 255f, 150f / 255f);
-            inGameTimer.transform.localScale = Vector3.one * 0.5f;
             inGameTimer.transform.localScale = new Vector3(0.2f, 0.25f, 1f);
         }
 

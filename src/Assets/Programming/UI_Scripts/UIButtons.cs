@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Video;
 using UnityEngine.SceneManagement;
-using Object = System.Object;
 
 public class UIButtons : MonoBehaviour
 {
